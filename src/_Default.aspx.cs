@@ -1,0 +1,11 @@
+namespace Calsarex.Redis.Demo
+{
+    using System;
+
+    public partial class _Default : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Calsarex.Redis.Demo.Ajax.Ajax" %>

@@ -13,7 +13,10 @@ namespace Calsarex.Redis.Proxy
 
         private static IDatabase Database
         {
-            get { return connection.Value.GetDatabase(); }
+            get
+            {
+                return connection.Value.GetDatabase();
+            }
         }
 
         public static List<string> GetAllKeys()

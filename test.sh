@@ -25,6 +25,9 @@ check "list text" "$list" "{\"Key\":\"${p}a\",\"Value\":\"hello\",\"Type\":\"Sys
 check "list user" "$list" '"Value":{"Name":"bob"}'
 redis-cli set ${p}c "plain text" >/dev/null
 check "other client's text" "$(ajax "action=getcaches&key=${p}c")" '"Value":"plain text"'
+redis-cli set ${p}e "$(printf '[%.0s' {1..100})$(printf ']%.0s' {1..100})" >/dev/null
+check "unserializable value" "$(curl -s -w ' %{http_code}' "$site_url/Ajax/Ajax.aspx?action=getcaches&key=${p}e")" '"data":null,"message":""} 500'
+redis-cli del ${p}e >/dev/null
 page=$(ajax "action=getcaches&key=$p&pageSize=2&page=2")
 check "page total" "$page" '{"code":3,'
 check "page size" "=$(grep -o '"Key"' <<< "$page" | wc -l)=" =1=

@@ -38,7 +38,7 @@ namespace Calsarex.Redis.Demo.Ajax
             var keys = RedisManager.GetAllKeys();
             if (!string.IsNullOrWhiteSpace(keyName))
             {
-                keys = keys.Where(p => p.Contains(keyName)).ToList();
+                keys = keys?.Where(p => p.Contains(keyName)).ToList();
             }
             if (keys != null)
             {
@@ -123,7 +123,8 @@ namespace Calsarex.Redis.Demo.Ajax
             }
             catch (Exception)
             {
-                return string.Empty;
+                Response.StatusCode = 500;
+                return "null";
             }
         }
 
